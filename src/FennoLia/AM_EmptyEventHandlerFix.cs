@@ -1,0 +1,7 @@
+namespace FennoLia
+{
+  /// <summary>
+  /// Same-signature delegates in other namespaces are still distinct, non-assignable types.
+  /// </summary>
+  public delegate void EmptyEventHandler();
+}
