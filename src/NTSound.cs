@@ -136,9 +136,20 @@ public class NTSound : MonoBehaviour {
 		audioSource.Stop();
 	}
 
+	LTDescr localFadeAnim;
+
+	/// <summary>
+	/// Only one fade runs at a time; a new fade starts from whatever volume the previous one reached.
+	/// </summary>
 	public void FadeLocalVolume(float endLocalVolume, float time, LeanTweenType ease)
 	{
-		
+		if(localFadeAnim != null)
+			localFadeAnim.cancel();
+
+		localFadeAnim = LeanTween.value(gameObject, f => localVolume = f, localVolume, endLocalVolume, time)
+			.setEase(ease)
+			.setIgnoreTimeScale(true)
+			.setOnComplete(()=> localFadeAnim = null);
 	}
 
 	void OnDestroy()
@@ -224,8 +235,8 @@ public class NTSound : MonoBehaviour {
 					foreach(KeyValuePair<string, NTSound> pair in dictionary)
 					{
 						if(pair.Value.audioSource.loop)
-							if(!pair.Value.useMusicVolume)
-							pair.Value.audioSource.volume = volume
+							if(!pair.Value.useMusicVolume || includeMusicVolumeLoops)
+							pair.Value.audioSource.volume = (pair.Value.useMusicVolume ? NTMusic.volume : volume)
 								*kLoopVolume
 									*pair.Value.localVolume;
 					}
