@@ -11,7 +11,8 @@ public class LTDescr
 	public Transform trans;
 	public Action onComplete;
 	internal Action<float> apply;
-	internal float time, passed;
+	internal float time;
+	float passed;
 	LeanTweenType ease;
 	bool cancelled;
 
