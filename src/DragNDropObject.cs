@@ -63,7 +63,7 @@ public class DragNDropObject : MonoBehaviour
     {
         draggingObject = gameObject;
         // Starts as the slot being left, so a drop on no valid slot returns the item there.
-        currentPlaceholder = transform.parent.GetComponent<DragNDropPlaceholder>();
+        currentPlaceholder = transform.parent ? transform.parent.GetComponent<DragNDropPlaceholder>() : null;
         initScale = transform.localScale;
 
         if (currentPlaceholder != null)
@@ -73,7 +73,7 @@ public class DragNDropObject : MonoBehaviour
 
         // Divides by the new parent's world scale to keep the on-screen size roughly the same
         // after reparenting to the root.
-        if(bc)
+        if(bc && transform.parent)
         {
             tempV3 = transform.localScale;
             tempV3.x /= transform.parent.lossyScale.x;
@@ -99,7 +99,11 @@ public class DragNDropObject : MonoBehaviour
 
     public void OnDrag(PointerEventData eventData)
     {
-        transform.position = (Vector2)Camera.main.ScreenToWorldPoint(Input.mousePosition);
+        // A UI element on a canvas with no event camera (screen-space overlay) lives in screen pixels.
+        if (group && eventData.pressEventCamera == null)
+            transform.position = Input.mousePosition;
+        else
+            transform.position = (Vector2)Camera.main.ScreenToWorldPoint(Input.mousePosition);
     }
 
     public void OnEndDrag(PointerEventData eventData)

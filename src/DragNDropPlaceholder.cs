@@ -38,7 +38,7 @@ public class DragNDropPlaceholder : MonoBehaviour
     public void OnDrop(PointerEventData eventData)
     {
         if (allowMultipleObjects || item == null)
-            if ((onlyAllowedObjects && CheckAllowedObjects(DragNDropObject.draggingObject.GetComponent<DragNDropObject>())) || !onlyAllowedObjects)
+            if ((onlyAllowedObjects && DragNDropObject.draggingObject != null && CheckAllowedObjects(DragNDropObject.draggingObject.GetComponent<DragNDropObject>())) || !onlyAllowedObjects)
             {
                 // The dragged object completes the move on end drag, so this handler only claims
                 // the drop.

@@ -44,18 +44,18 @@ public class NTSound : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Shared by every scene; with duplicate names only the first object awake is kept, yet the
-	/// destroy handler removes the name whichever object is destroyed.
+	/// Shared by every scene; with duplicate names only the first object awake is kept, and only its
+	/// destroy removes the name.
 	/// </summary>
 	static Dictionary<string, NTSound> dictionary;
 
 	/// <summary>
-	/// Logs an error and returns null when the name is not registered; the map exists only after
-	/// some NTSound has woken.
+	/// Logs an error and returns null when the name is not registered, as before any NTSound has
+	/// woken.
 	/// </summary>
 	public static NTSound GetSound(string name)
 	{
-		if(!dictionary.ContainsKey(name))
+		if(dictionary == null || !dictionary.ContainsKey(name))
 		{
 			Debug.LogError("NTSound "+name+" not found in scene!");
 			return null;
@@ -78,6 +78,7 @@ public class NTSound : MonoBehaviour {
 			PlayerPrefs.SetFloat("sound_volume", tempV);
 			PlayerPrefs.Save();
 
+			if(dictionary != null)
 			foreach(KeyValuePair<string, NTSound> pair in dictionary)
 			{
 				pair.Value.audioSource.volume = (pair.Value.useMusicVolume ? NTMusic.volume : tempV)
@@ -154,7 +155,8 @@ public class NTSound : MonoBehaviour {
 
 	void OnDestroy()
 	{
-		dictionary.Remove(gameObject.name);
+		if(dictionary.ContainsKey(gameObject.name) && dictionary[gameObject.name] == this)
+			dictionary.Remove(gameObject.name);
 	}
 
 	public static void PauseAllLoops()

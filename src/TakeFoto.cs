@@ -49,6 +49,7 @@ public class TakeFoto : MonoBehaviour
 		System.DateTime mydate;
 		mydate = System.DateTime.Now;
 		StartCoroutine(ScreenshotManager.SaveExisting(tex.EncodeToPNG(),"MermaidDressUp"+mydate.ToString("dd-MM-yy")+mydate.Hour+mydate.Minute+mydate.Second,false));
+		Destroy(tex);
 	}
 
 	void restore()

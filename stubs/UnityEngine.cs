@@ -292,7 +292,9 @@ namespace UnityEngine
 	{
 		// The first camera made.
 		public static Camera main => Host.objects.Select(o => o.GetComponent<Camera>()).FirstOrDefault(c => c != null);
-		public Vector3 ScreenToWorldPoint(Vector3 position) => position;
+		// Orthographic, 10 world units high, looking along z from its position.
+		public Vector3 ScreenToWorldPoint(Vector3 p) =>
+			transform.position + new Vector3((p.x - Screen.width / 2f) * 10 / Screen.height, (p.y - Screen.height / 2f) * 10 / Screen.height, p.z);
 	}
 
 	public class AudioSource : Behaviour
@@ -447,7 +449,8 @@ namespace UnityEngine.Events
 namespace UnityEngine.EventSystems
 {
 	public class BaseEventData { }
-	public class PointerEventData : BaseEventData { }
+	// The raycaster's camera; none for a screen-space overlay canvas, as here.
+	public class PointerEventData : BaseEventData { public Camera pressEventCamera; }
 	public interface IPointerDownHandler { void OnPointerDown(PointerEventData eventData); }
 	public interface IPointerClickHandler { void OnPointerClick(PointerEventData eventData); }
 	public interface IBeginDragHandler { void OnBeginDrag(PointerEventData eventData); }

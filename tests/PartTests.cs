@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -86,6 +87,9 @@ public class PartTests : SceneTest
 		Assert.NotNull(Camera.main.GetComponent<Physics2DRaycaster>());
 		Drop(worldItem, s.slotB, s.slotB.transform);
 		Assert.True(ball.GetComponent<BoxCollider2D>().enabled);
+		var rock = new GameObject("rock").AddComponent<DragNDropObject>();
+		Drop(rock, null, null);
+		Assert.Equal(new Vector3(-2.421875f, -4.53125f), rock.transform.position);
 	}
 
 	[Fact]
@@ -159,6 +163,13 @@ public class PartTests : SceneTest
 		Assert.Same(s.tap, NTSound.GetSound("tap"));
 		Assert.Null(NTSound.GetSound("thunder"));
 		Assert.Equal(1, s.tap.audioSource.volume);
+		// As before any sound has woken.
+		var map = typeof(NTSound).GetField("dictionary", BindingFlags.NonPublic | BindingFlags.Static);
+		var woken = map.GetValue(null);
+		map.SetValue(null, null);
+		NTSound.volume = 0.4f;
+		Assert.Null(NTSound.GetSound("tap"));
+		map.SetValue(null, woken);
 		NTSound.volume = 0.4f;
 		Assert.Equal(new[] { 0.4f, 0.4f, 0.4f, 0.5f }, new[] { s.tap, s.pop, s.water, s.wind }.Select(n => n.audioSource.volume));
 	}
