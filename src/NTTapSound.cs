@@ -82,7 +82,7 @@ public class NTTapSound : MonoBehaviour
 	public bool CheckInteractability()
 	{
 		// Objects with no Selectable count as always interactable.
-		Selectable selectable = (Selectable)GetComponent(typeof(Selectable));
+		Selectable selectable = GetComponent<Selectable>();
 
 		if(selectable != null)
 		{
