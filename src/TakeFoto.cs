@@ -46,8 +46,7 @@ public class TakeFoto : MonoBehaviour
 		// ReadPixels needs the finished frame, so it waits for end of frame.
 		yield return new WaitForEndOfFrame();
 		tex.ReadPixels(new Rect(0, Screen.height*0.15625F, Screen.width, Screen.height*0.84375F), 0, 0);
-		System.DateTime mydate;
-		mydate = System.DateTime.Now;
+		System.DateTime mydate = System.DateTime.Now;
 		StartCoroutine(ScreenshotManager.SaveExisting(tex.EncodeToPNG(),"MermaidDressUp"+mydate.ToString("dd-MM-yy")+mydate.Hour+mydate.Minute+mydate.Second,false));
 		Destroy(tex);
 	}
